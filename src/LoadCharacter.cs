@@ -5,8 +5,8 @@ using UnityEngine.UI;
 /// Copies the saved characters' sprites into the player images.
 /// </summary>
 public class LoadCharacter : MonoBehaviour{
-    private Image player1Image;
-    private Image player2Image;    
+    [SerializeField] private Image player1Image;
+    [SerializeField] private Image player2Image;    
     private void Start() {
         var CharOptions = GameObject.Find("CharacterSelection").GetComponent<CharacterSelection>().characterOptions;
         if(player1Image){
