@@ -236,13 +236,7 @@ namespace UnityEngine
 
     public class AudioSource : Component
     {
-        public int plays;
-
-        public void Play()
-        {
-            plays++;
-            Console.WriteLine($"{gameObject.name}: sound");
-        }
+        public void Play() => Console.WriteLine($"{gameObject.name}: sound");
     }
 
     // A blank placeholder for the art: only its name.
