@@ -149,7 +149,7 @@ public static class Scenes
         Common();
         var visor = Obj("Visor");
         visor.AddComponent<Image>();
-        Add<Galeria>(Obj("Galeria"), "imagenes", Sprites("Imagen", 30), "NumImagenActual", -1, "cardLimit", 30,
+        Add<Galeria>(Obj("Galeria"), "imagenes", Sprites("Imagen", 30), "cardLimit", 30,
             "visor", visor, "nextLevelButton", Obj("SiguienteNivel", y: -4));
     }
 }

@@ -15,10 +15,10 @@ public class Galeria : MonoBehaviour
     [SerializeField] private GameObject nextLevelButton;
 
     private void Start() {
-        // This runs before cardLimit is read from UIManager, so the first image uses the
-        // serialized cardLimit.
-        CargarImagen();
         cardLimit=UIManager.instance.cardLimit;
+        // CargarImagen steps forward before it shows, so stepping back first shows the starting image.
+        NumImagenActual--;
+        CargarImagen();
         // The largest level has 30 cards, so there is no next level from there.
         nextLevelButton.SetActive(cardLimit<30);
     }

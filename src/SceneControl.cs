@@ -149,8 +149,8 @@ public class SceneControl : MonoBehaviour
         {
             // Keeps a wrong pair visible for half a second before covering it again.
             yield return new WaitForSeconds(.5f);
-            _firstReveaLed.Unreveal();
-            _sconReveaLed.Unreveal();
+            _firstReveaLed?.Unreveal();
+            _sconReveaLed?.Unreveal();
             wrong.Play();
         }
         // Clearing these resets the state for the next pair.

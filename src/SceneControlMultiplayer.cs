@@ -165,8 +165,8 @@ public class SceneControlMultiplayer : MonoBehaviour
         else
         {
             yield return new WaitForSeconds(.5f);
-            _firstReveaLed.Unreveal();
-            _sconReveaLed.Unreveal();
+            _firstReveaLed?.Unreveal();
+            _sconReveaLed?.Unreveal();
             // A miss passes the turn after the cards are covered again.
             CurrentPlayer++;
             wrong.Play();
@@ -232,7 +232,7 @@ public class SceneControlMultiplayer : MonoBehaviour
 
     private void Update()
     {
-        // After a win the timer and turn lights stop updating.
+        // After a win or a loss the timer and turn lights stop updating.
         if (hasAnyPlayerWon)
             return;
 
@@ -245,13 +245,14 @@ public class SceneControlMultiplayer : MonoBehaviour
         {
             contador.color = Color.red;
         }
-        // This runs on every frame while time is at or below 0, since nothing here stops it.
         if (time <= 0)
         {
             contador.text = "0";
             _firstReveaLed = null;
             _sconReveaLed = null;
             UIManager.instance.LoseAnyMode();
+            // Stops the timer, so the loss fires once.
+            hasAnyPlayerWon = true;
         }
     }
     public void CheckCurrentPlayer()
