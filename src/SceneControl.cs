@@ -35,8 +35,8 @@ public class SceneControl : MonoBehaviour
     private bool shouldStopTime;
     private GameObject player1Object;
     private Animator player1Animator;
-    private Card _firstReveaLed;
-    private Card _sconReveaLed;
+    private Card _firstRevealed;
+    private Card _secondRevealed;
 
     public void Start()
     {
@@ -116,19 +116,19 @@ public class SceneControl : MonoBehaviour
     /// </summary>
     public bool canReveal
     {
-        get { return _sconReveaLed == null && _firstReveaLed != null; }
+        get { return _secondRevealed == null && _firstRevealed != null; }
     }
 
     public void CardRevealed(Card card)
     {
-        if (_firstReveaLed == null)
+        if (_firstRevealed == null)
         {
 
-            _firstReveaLed = card;
+            _firstRevealed = card;
         }
         else
         {
-            _sconReveaLed = card;
+            _secondRevealed = card;
             // Blocks further clicks until CheckedMatch clears the pair.
             hasTwoCards = true;
             StartCoroutine(CheckedMatch());
@@ -137,7 +137,7 @@ public class SceneControl : MonoBehaviour
 
     IEnumerator CheckedMatch()
     {
-        if (_firstReveaLed.id == _sconReveaLed.id)
+        if (_firstRevealed.id == _secondRevealed.id)
         {
             playerScore++;
             score.text = "Pares: : " + playerScore.ToString();
@@ -149,13 +149,13 @@ public class SceneControl : MonoBehaviour
         {
             // Keeps a wrong pair visible for half a second before covering it again.
             yield return new WaitForSeconds(.5f);
-            _firstReveaLed?.Unreveal();
-            _sconReveaLed?.Unreveal();
+            _firstRevealed?.Unreveal();
+            _secondRevealed?.Unreveal();
             wrong.Play();
         }
         // Clearing these resets the state for the next pair.
-        _firstReveaLed = null;
-        _sconReveaLed = null;
+        _firstRevealed = null;
+        _secondRevealed = null;
         hasTwoCards = false;
         if (matchesMade == images.Length)
         {
@@ -248,8 +248,8 @@ public class SceneControl : MonoBehaviour
         if (time < 0)
         {
             timerTxt.text = "0";
-            _firstReveaLed = null;
-            _sconReveaLed = null;
+            _firstRevealed = null;
+            _secondRevealed = null;
             UIManager.instance.LoseAnyMode();
             shouldStopTime = true;
             // Setting time to 1 and stopping the clock keeps the loss from firing again on later

@@ -25,8 +25,8 @@ public class SceneControlMultiplayer : MonoBehaviour
     private int[] playerScores = new int[2];
     [Header("Score Settings")]
     [SerializeField] private Text[] scores;
-    private CardMultiplayer _firstReveaLed;
-    private CardMultiplayer _sconReveaLed;
+    private CardMultiplayer _firstRevealed;
+    private CardMultiplayer _secondRevealed;
 
     [Header("Player 1")]
     [Tooltip("Light that will turn on if it is the player 1's turn"), SerializeField] private GameObject light1;
@@ -124,19 +124,19 @@ public class SceneControlMultiplayer : MonoBehaviour
 
     public bool CanReveal
     {
-        get { return _sconReveaLed == null && _firstReveaLed != null; }
+        get { return _secondRevealed == null && _firstRevealed != null; }
     }
 
     public void CardRevealed(CardMultiplayer card)
     {
-        if (_firstReveaLed == null)
+        if (_firstRevealed == null)
         {
 
-            _firstReveaLed = card;
+            _firstRevealed = card;
         }
         else
         {
-            _sconReveaLed = card;
+            _secondRevealed = card;
             hasTwoCards = true;
             StartCoroutine(CheckedMatch());
         }
@@ -145,7 +145,7 @@ public class SceneControlMultiplayer : MonoBehaviour
     IEnumerator CheckedMatch()
     {
         // On a match the same player stays on turn.
-        if (_firstReveaLed.id == _sconReveaLed.id)
+        if (_firstRevealed.id == _secondRevealed.id)
         {
             playerScores[CurrentPlayer]++;
             scores[CurrentPlayer].text = "Jugador" + (CurrentPlayer + 1).ToString() + ": " + playerScores[CurrentPlayer].ToString();
@@ -165,14 +165,14 @@ public class SceneControlMultiplayer : MonoBehaviour
         else
         {
             yield return new WaitForSeconds(.5f);
-            _firstReveaLed?.Unreveal();
-            _sconReveaLed?.Unreveal();
+            _firstRevealed?.Unreveal();
+            _secondRevealed?.Unreveal();
             // A miss passes the turn after the cards are covered again.
             CurrentPlayer++;
             wrong.Play();
         }
-        _firstReveaLed = null;
-        _sconReveaLed = null;
+        _firstRevealed = null;
+        _secondRevealed = null;
         hasTwoCards = false;
         // 15 is the number of pairs in the fixed deck.
         if (matchesMade == 15)
@@ -248,8 +248,8 @@ public class SceneControlMultiplayer : MonoBehaviour
         if (time <= 0)
         {
             contador.text = "0";
-            _firstReveaLed = null;
-            _sconReveaLed = null;
+            _firstRevealed = null;
+            _secondRevealed = null;
             UIManager.instance.LoseAnyMode();
             // Stops the timer, so the loss fires once.
             hasAnyPlayerWon = true;
