@@ -13,7 +13,7 @@ public class SceneControlMultiplayer : MonoBehaviour
     private const int griRows = 5;
     private const int griCols = 6;
     private const float offsetX = 2f;
-    private const float offeseY = 1.8f;
+    private const float offsetY = 1.8f;
     [Header("Time Settings")]
     [SerializeField] private Text contador;
     [SerializeField] private float time;
@@ -89,7 +89,7 @@ public class SceneControlMultiplayer : MonoBehaviour
                 card.ChangeSprite(id, images[id]);
 
                 float posX = (offsetX * i) + originalPos.x;
-                float posY = (offeseY * j) + originalPos.y;
+                float posY = (offsetY * j) + originalPos.y;
 
                 card.transform.position = new Vector3(posX, posY, originalPos.z);
             }
