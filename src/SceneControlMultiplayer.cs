@@ -44,7 +44,7 @@ public class SceneControlMultiplayer : MonoBehaviour
     [SerializeField] private int m_currentPlayer;
     private int matchesMade;
     private bool isClicked;
-    private bool hasAnyPlayerWon;
+    private bool isMatchOver;
 
     internal bool hasTwoCards;
 
@@ -65,7 +65,7 @@ public class SceneControlMultiplayer : MonoBehaviour
 
     public void Start()
     {
-        hasAnyPlayerWon = false;
+        isMatchOver = false;
         Vector3 originalPos = originalCard.transform.position;
         // 15 pairs fill the 30 cells of the 6x5 grid; images needs at least 15 sprites.
         int[] numbers = { 0, 0, 1, 1, 2, 2, 3, 3, 4, 4, 5, 5, 6, 6, 7, 7, 8, 8, 9, 9, 10, 10, 11, 11, 12, 12, 13, 13, 14, 14 };
@@ -194,7 +194,7 @@ public class SceneControlMultiplayer : MonoBehaviour
         else
             UIManager.instance.WinMultiplayer(UIStates.Draw);
 
-        hasAnyPlayerWon = true;
+        isMatchOver = true;
     }
     public void prepare()
     {
@@ -233,7 +233,7 @@ public class SceneControlMultiplayer : MonoBehaviour
     private void Update()
     {
         // After a win or a loss the timer and turn lights stop updating.
-        if (hasAnyPlayerWon)
+        if (isMatchOver)
             return;
 
         CheckCurrentPlayer();
@@ -252,7 +252,7 @@ public class SceneControlMultiplayer : MonoBehaviour
             _secondRevealed = null;
             UIManager.instance.LoseAnyMode();
             // Stops the timer, so the loss fires once.
-            hasAnyPlayerWon = true;
+            isMatchOver = true;
         }
     }
     public void CheckCurrentPlayer()
